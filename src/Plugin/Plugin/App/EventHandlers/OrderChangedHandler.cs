@@ -54,7 +54,7 @@ namespace Plugin.App.EventHandlers
 				return;
 			}
 
-			if(_appCache.TryGetValue<OrderItemStatus>(args.Entity.BaseOrderId.ToString(), out _))
+			if(_appCache.TryGetValue<object>(args.Entity.BaseOrderId.ToString(), out _))
 			{
 				return;
 			}

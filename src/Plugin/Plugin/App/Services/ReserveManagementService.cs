@@ -1,4 +1,5 @@
 using Client.IssueArea.Enums;
+using Client.IssueArea.Models;
 using Plugin.App.Extensions;
 using Plugin.App.Interfaces;
 using Plugin.App.Models;
