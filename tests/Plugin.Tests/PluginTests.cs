@@ -1,10 +1,16 @@
 using FrontHost;
 using IssueAreaPlatform;
+using LazyCache;
 using Plugin.App.Models;
+using Plugin.App.Services.Configs;
+using Plugin.App.Wpf.ViewModels;
+using Resto.Front.Api;
+using Serilog.Core;
 using System;
 using System.IO;
 using System.Linq;
 using System.Net.NetworkInformation;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Xml.Serialization;
 using Xunit;
@@ -116,6 +122,42 @@ namespace Plugin.Tests
 			host.Execute("cooked 61");
 
 			Assert.Equal("61", platform.OrderNumber);
+		}
+
+		[Fact]
+		public void MenuOpensConfiguratorOnlyForAdministratorPin()
+		{
+			using var host = Start(null, "0000\n2222\n1111\n");
+			var log = Path.Combine(host.GetConfigsDirectoryPath(), "issue_area.log");
+
+			// неверный и не администраторский пин-коды получают уведомление, пин-код администратора - окно конфигурации
+			foreach(var notifications in new[] { 1, 2, 2 })
+			{
+				host.Execute("menu");
+				using var reader = new StreamReader(new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
+				Assert.Equal(notifications, Regex.Matches(reader.ReadToEnd(), "Уведомление").Count);
+			}
+		}
+
+		[Fact]
+		public void ConfiguratorSavesEditedConfiguration()
+		{
+			using var host = Start(null, "127.0.0.9\n\n127.0.0.10\n");
+			var service = new IssueAreaConfigurationService(PluginContext.Integration, new CachingService(), Logger.None);
+			var viewModel = new IssueAreaConfiguratorViewModel(host, service) { AutoIpsEnabled = false };
+			viewModel.AddManualIp();
+			viewModel.AddManualIp();
+			viewModel.AddManualIp();
+			viewModel.RemoveManualIp("127.0.0.10");
+
+			viewModel.Save();
+
+			using var stream = File.OpenRead(Path.Combine(host.GetConfigsDirectoryPath(), "issue_area_config.xml"));
+			var saved = (IssueAreaConfig)new XmlSerializer(typeof(IssueAreaConfig)).Deserialize(stream);
+			Assert.False(saved.AutoIpsEnabled);
+			Assert.Equal(new[] { "127.0.0.9" }, saved.ManualIps);
+			var current = new IssueAreaConfigurationService(PluginContext.Integration, new CachingService(), Logger.None).Get();
+			Assert.Equal(new[] { "127.0.0.9" }, current.GetParsedIps().Select(ip => ip!.ToString()));
 		}
 	}
 }
