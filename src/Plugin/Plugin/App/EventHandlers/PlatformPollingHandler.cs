@@ -41,7 +41,7 @@ namespace Plugin.App.EventHandlers
 				var config = _configurationService.Get();
 				if(config.AutoIpsEnabled)
 				{
-					config.AutoIps = _detectionService.GetPlatformIPList().Select(ip => ip!.ToString()).ToList();
+					config.AutoIps = _detectionService.GetPlatformIPList().Select(ip => ip.ToString()).ToList();
 				}
 
 				_reserveManagementService.ClearReserves();

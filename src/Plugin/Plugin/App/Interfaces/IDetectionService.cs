@@ -11,6 +11,6 @@ namespace Plugin.App.Interfaces
         /// <summary>
         /// Заполняет список платформ в сети
         /// </summary>
-        List<IPAddress?> GetPlatformIPList();
+        List<IPAddress> GetPlatformIPList();
     }
 }

@@ -28,7 +28,7 @@ namespace Plugin.App.Models
         /// Синтаксический парсинг ip адресов устройств из конфигурации
         /// </summary>
         /// <returns>Список IP адресов. Если база содержит невалидный ip адрес - он не будет зарегистрирован в плагине</returns>
-        public List<IPAddress?> GetParsedIps()
+        public List<IPAddress> GetParsedIps()
         {
             if(AutoIpsEnabled)
             {

@@ -18,7 +18,7 @@ namespace Plugin.App.Services
 		}
 
 		/// <inheritdoc />
-		public List<IPAddress?> GetPlatformIPList()
+		public List<IPAddress> GetPlatformIPList()
 		{
 			// опрашиваются сети /24 всех локальных IPv4 адресов, включая loopback (его статус под Mono - Unknown)
 			var ips = NetworkInterface.GetAllNetworkInterfaces()
@@ -33,7 +33,7 @@ namespace Plugin.App.Services
 			var probes = ips.Select((ip, index) => new Thread(() => answered[index] = _communicationService.GetPlatformInfo(ip, false) is not null) { IsBackground = true }).ToList();
 			probes.ForEach(probe => probe.Start());
 			probes.ForEach(probe => probe.Join());
-			return ips.Where((ip, index) => answered[index]).ToList<IPAddress?>();
+			return ips.Where((ip, index) => answered[index]).ToList();
 		}
 	}
 }

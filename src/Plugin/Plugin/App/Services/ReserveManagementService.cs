@@ -160,7 +160,7 @@ namespace Plugin.App.Services
         /// <inheritdoc />
         public void ClearReserves()
         {
-            List<IPAddress?>? ips = _configurationService.Get().GetParsedIps();
+            List<IPAddress> ips = _configurationService.Get().GetParsedIps();
             if(!ips.Any())
             {
                 noConnectionCounter += 1;
