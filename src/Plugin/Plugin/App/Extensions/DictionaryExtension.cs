@@ -7,15 +7,15 @@ namespace Plugin.App.Extensions
         /// <summary>
         /// Обновляет значение по ключу. Если такого ключа нет, то оно вставляется в коллекцию
         /// </summary>
-        public static void Update<TKey, TValue>(this Dictionary<TKey, TValue> dict, TKey? key, TValue value) where TKey : notnull
+        public static void Update<TKey, TValue>(this Dictionary<TKey, TValue> dict, TKey key, TValue value) where TKey : notnull
         {
-            if(dict.ContainsKey(key!))
+            if(dict.ContainsKey(key))
             {
-                dict[key!] = value;
+                dict[key] = value;
             }
             else
             {
-                dict.Add(key!, value);
+                dict.Add(key, value);
             }
         }
     }
